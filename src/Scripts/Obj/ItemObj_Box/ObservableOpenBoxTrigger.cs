@@ -1,0 +1,10 @@
+using UnityEngine;
+using UniRx.Triggers;
+using UniRx;
+
+public class ObservableOpenBoxTrigger : ObservableTriggerBase
+{
+    protected override void RaiseOnCompletedOnDestroy()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class PreDoor : EKeyDoor
+{
+    protected override void EnterMap()
+    {
+        base.EnterMap();
+        GameManager.Instance.mapDispatch.ExitMap();
+    }
+}

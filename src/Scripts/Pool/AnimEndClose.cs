@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AnimEndClose : MonoBehaviour
+{
+    public void OnEnd()
+    {
+        this.gameObject.SetActive(false);
+    }
+}
