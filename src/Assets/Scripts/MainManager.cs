@@ -51,6 +51,12 @@ public class MainManager : MonoBehaviour {
         }
     }
 
+    protected void OnApplicationQuit() {
+        DataStore.Instance.level = playerConfigValue.playerLevel.prop.Value;
+        DataStore.Instance.exp = playerConfigValue.playerExp.prop.Value;
+        DataStore.Instance.SaveToJSON();
+    }
+
     public void InitStart() {
 
         travelBossCount.prop.Value = 0;

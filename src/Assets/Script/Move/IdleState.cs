@@ -1,5 +1,7 @@
+using System;
 using UnityEngine;
 using UniRx;
+using Random = UnityEngine.Random;
 
 
 [CreateAssetMenuAttribute(fileName = "IdleState", menuName = "Enemy/Move/IdleState")]

@@ -37,6 +37,11 @@ public class EnemyController : PoolableBase
         float stunTime = PlayerItem.Instance.StunEffect();
         if (stunTime > 0f)
         {
+            rb.velocity = Vector2.zero;
+            moveCtrl.ControlableStream.Value = false;
+            Observable.Timer(TimeSpan.FromSeconds(stunTime))
+                .Subscribe(_ => moveCtrl.ControlableStream.Value = true)
+                .AddTo(disposables);
         }
 
         // 打印伤害

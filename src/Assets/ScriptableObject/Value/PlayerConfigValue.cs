@@ -15,7 +15,7 @@ public class PlayerConfigValue : ScriptableObject {
     public ReactiveProperty<PlayerConfig> prop = new ReactiveProperty<PlayerConfig>();
     public ReactiveProperty<bool> fullLevel = new ReactiveProperty<bool>();
 
-    public void Init(int initLevel, int initExp)
+    public void Init(int initLevel = 0, int initExp = 0)
     {
         playerLevel.prop.Value = initLevel;
         playerExp.prop.Value = initExp;

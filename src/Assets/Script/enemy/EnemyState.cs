@@ -1,0 +1,7 @@
+public enum EnemyState
+{
+    InPool,
+    active,
+    sleep,
+    dead
+}

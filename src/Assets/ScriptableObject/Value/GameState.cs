@@ -1,0 +1,11 @@
+public enum GameState
+{
+    BeforeGame,
+    InLevel,
+    Pause,
+    PreLoading,
+    Loading,
+    PostLoading,
+    Restart,
+    EndLose
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "StartShowCfg", menuName = "Data/StartShowCfg")]
+public class StartShowCfg : ScriptableObject {
+}

@@ -1,0 +1,5 @@
+public interface IBoxAnim
+{
+    void Open();
+    void Close();
+}

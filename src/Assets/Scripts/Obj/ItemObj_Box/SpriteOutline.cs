@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace BM { }
+
+public class SpriteOutline : MonoBehaviour
+{
+}

@@ -1,0 +1,4 @@
+public interface IWeponTransformUpdate
+{
+    void InLevelUpdateTransform(Shooter shooter);
+}
