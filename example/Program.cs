@@ -154,7 +154,7 @@ static class Program
         if (p != null)
         {
             Weapon w = WeaponManager.Instance.weapon.Value;
-            Print($"  player at {V(p.transform.position)} hp {Content.playerHP.prop.Value:0.#}/{Content.playerMaxHP.prop.Value:0.#} money {Content.playerMoney.prop.Value} level {Content.playerLevel.prop.Value} exp {Content.playerExp.prop.Value}");
+            Print($"  player {(p.onMobileMotion.gameObject.activeSelf ? "riding" : "on foot")} at {V(p.transform.position)} hp {Content.playerHP.prop.Value:0.#}/{Content.playerMaxHP.prop.Value:0.#} money {Content.playerMoney.prop.Value} level {Content.playerLevel.prop.Value} exp {Content.playerExp.prop.Value}");
             Print($"  items [{string.Join(", ", p.playerItem.itemList.Select(i => i.name))}] weapon {(w == null ? "none" : $"{w.cfg.name} clip {w.clipNum.Value}")}");
         }
         if (Camera.main != null) Print($"  camera at {Camera.main.transform.position.x:F5}, {Camera.main.transform.position.y:F5} size {Camera.main.orthographicSize:F4}");
