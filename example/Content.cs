@@ -132,10 +132,10 @@ static class Content
 
         var levels = Asset<PlayerConfigLevelList>("PlayerLevels", l => l.cfgs = new[]
         {
-            new PlayerConfig { hp = 100, exp = 10, money = 10, damage = 5, moveSpeed = 5, curePerSecond = 1 },
-            new PlayerConfig { hp = 120, exp = 30, money = 15, damage = 6, moveSpeed = 5, curePerSecond = 1 },
-            new PlayerConfig { hp = 150, exp = 60, money = 20, damage = 7, moveSpeed = 5.5f, curePerSecond = 2 },
-            new PlayerConfig { hp = 200, exp = 100, money = 25, damage = 8, moveSpeed = 6, curePerSecond = 2 },
+            new PlayerConfig { hp = 100, exp = 5, money = 10, damage = 5, moveSpeed = 5, curePerSecond = 1 },
+            new PlayerConfig { hp = 120, exp = 12, money = 15, damage = 6, moveSpeed = 5, curePerSecond = 1 },
+            new PlayerConfig { hp = 150, exp = 30, money = 20, damage = 7, moveSpeed = 5.5f, curePerSecond = 2 },
+            new PlayerConfig { hp = 200, exp = 60, money = 25, damage = 8, moveSpeed = 6, curePerSecond = 2 },
         });
         playerConfig = Asset<PlayerConfigValue>("PlayerConfigValue", p => { p.levelList = levels; p.playerLevel = playerLevel; p.playerExp = playerExp; });
 

@@ -53,7 +53,8 @@ namespace UniRx
         public static IObservable<R> SelectMany<T, R>(this IObservable<T> source, Func<T, IObservable<R>> selector) => Rx.SelectMany(source, selector);
         public static IObservable<Unit> SelectMany<T>(this IObservable<T> source, Func<IEnumerator> coroutine) => source.SelectMany(_ => FromCoroutine(coroutine));
         public static IObservable<Unit> SelectMany<T>(this IObservable<T> source, IEnumerator coroutine) => source.SelectMany(() => coroutine);
-        public static IObservable<T> First<T>(this IObservable<T> source) => Rx.FirstAsync(source);
+        // the first value only, even when passing it on brings another (as UniRx's First)
+        public static IObservable<T> First<T>(this IObservable<T> source) => Rx.FirstAsync(Rx.Take(source, 1));
         public static IObservable<T> Last<T>(this IObservable<T> source) => Rx.LastAsync(source);
         public static IObservable<T> Skip<T>(this IObservable<T> source, int count) => Rx.Skip(source, count);
         public static IObservable<T> Take<T>(this IObservable<T> source, int count) => Rx.Take(source, count);
