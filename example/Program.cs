@@ -107,6 +107,7 @@ static class Program
         {
             Print($"effect {e.name.Replace("(Clone)", "")} at {V(e.transform.position)}");
         }
+        foreach (RocketEffect r in UnityEngine.Object.FindObjectsOfType<RocketEffect>().Where(r => shown.Add(r))) Print("rocket");
         shown.RemoveWhere(c => !c.gameObject.activeInHierarchy);
         for (int i = 0; i < watches.Count; i++)
         {

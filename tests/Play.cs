@@ -6,6 +6,8 @@ using Xunit;
 // runs the example as a user starts it: its own process, HOME in a temp folder, a script on stdin
 static class Play
 {
+    public static readonly string Root = Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../.."));
+
     public static string Run(string script, string home = null, string scene = null)
     {
         var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
