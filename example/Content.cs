@@ -276,7 +276,7 @@ static class Content
         var bossEnd = Asset<StartShowCfg>("BossEnd");
         var bossStart = Asset<StartShowCfg>("BossStart");
         EnemyCfg boss = Enemy<BossControl>("Boss", 1f, Asset<Boss1GunCfg>("", g => { g.bulletPrefab = enemyBullet; g.bossAttack1Shake = shake; g.bossAttack2Shake = shake; g.attack2Sound = Clip("attack2"); g.attackCoolTime = 3; }), bossAttack, new MoveState[] { bossAttack },
-            c => { c.hp = 60; c.exp = 50; c.item = key; },
+            c => { c.hp = 20; c.exp = 50; c.item = key; },
             (b, body) =>
             {
                 Obj("attack1firept", body.transform, 0, -1.2f);

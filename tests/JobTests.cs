@@ -10,7 +10,8 @@ public class JobTests
     const string KillGunEnemy = "wait 4; start; wait 3; axis Horizontal 1; wait 1; axis Horizontal 0; wait 1; aim 7.6 2.6; hold Fire1; wait 2; release Fire1; ";
     // into the room, then along its rows of items, and out again by the PreDoor
     const string PickAll = Start + "axis Horizontal 1; wait 2.15; axis Horizontal 0; wait 1; axis Horizontal 1; wait 1.3; axis Horizontal 0; axis Vertical 1; wait 0.4; axis Vertical 0; axis Horizontal -1; wait 0.75; axis Horizontal 0; axis Vertical -1; wait 0.4; axis Vertical 0; axis Horizontal 1; wait 0.3; axis Horizontal 0; axis Vertical 1; wait 0.2; axis Vertical 0; axis Horizontal -1; wait 0.6; axis Horizontal 0; ";
-    const string ToCoverDoorWithKey = "axis Horizontal -1; wait 1.2; axis Horizontal 0; axis Vertical -1; wait 0.6; axis Vertical 0; axis Horizontal 1; wait 1.2; axis Horizontal 0; axis Vertical 1; wait 2.2; axis Vertical 0; press EButton; ";
+    // key, cover door, a ride, the next map's key and cover door: the boss map
+    const string ToBossMap = Start + "axis Horizontal -1; wait 1.2; axis Horizontal 0; axis Vertical -1; wait 0.6; axis Vertical 0; axis Horizontal 1; wait 1.2; axis Horizontal 0; axis Vertical 1; wait 2.2; axis Vertical 0; press EButton; wait 3; status; axis Horizontal 1; press Jump; wait 1; axis Horizontal 0; status; wait 7; axis Horizontal -1; wait 1.2; axis Horizontal 0; axis Vertical 1; wait 1; axis Vertical 0; axis Horizontal 1; wait 1.2; axis Horizontal 0; axis Vertical 1; wait 2; axis Vertical 0; press EButton; wait 7; ";
 
     [Fact]
     public void Boot_LoadsDefaultsThenTheMenuWithThePlayerRiding()
@@ -168,5 +169,89 @@ public class JobTests
         Assert.Contains("E note: True", o);
         Assert.Contains("state InLevel", o.Split("status:").Last());
         Assert.DoesNotContain("entermap", o);
+    }
+
+    [Fact]
+    public void CoverDoor_RidesMovesAndJumpsGoesOnThenMeetsTheBoss()
+    {
+        string o = Play.Run(ToBossMap + "status");
+        Assert.Contains("11.72 state PreLoading", o);
+        Assert.Contains("12.03 enter RidingMap(Clone)", o);
+        Assert.Contains("14.72   player riding at (-0.0, 7.6)", o);
+        Assert.Contains("15.73   player riding at (4.0, 12.6)", o); // moved and jumped
+        Assert.Contains("17.35 enter StartMap(Clone)", o);
+        Assert.Contains("24.77 items: Key", o);
+        Assert.Contains("28.47 enter BossMap(Clone)", o);
+        Assert.Contains("35.15   enemy Boss hp 20 active at (4.1, 20.2)", o);
+    }
+
+    [Fact]
+    public void Boss_IntroTwoAttacksHPDeathAndTheEnd()
+    {
+        string o = Play.Run(ToBossMap + "wait 12; status; aim 4.1 17.3; hold Fire1; wait 3; release Fire1; wait 10; status");
+        Assert.Contains("28.47 state Pause", o);
+        Assert.Contains("35.05 boss hp 20", o);
+        Assert.Contains("36.67 hurt text 8 white", o); // its bullets
+        Assert.Contains("47.15   enemy Boss hp 20 active at (4.1, 17.3)", o); // it charged
+        Assert.Contains("47.25 boss hp 15", o);
+        Assert.Contains("47.95 effect BigBoom", o);
+        Assert.Contains("48.93 state Pause", o);
+        Assert.Contains("56.38 level 1", o);
+        Assert.Contains("56.40 scene End loaded", o);
+    }
+
+    [Fact]
+    public void Death_ShowsTheLosePanelAndRestartGoesBackToTheMenu()
+    {
+        string o = Play.Run(Start + "wait 0.5; axis Horizontal -1; wait 1.2; axis Horizontal 0; wait 22; restart; wait 3; restart; start; wait 4; status");
+        Assert.Contains("27.80 state EndLose", o);
+        Assert.Contains("27.80 PlayerDie", o);
+        Assert.Contains("27.80 weapon: none", o);
+        Assert.Contains("27.80 lose panel: shown", o);
+        Assert.Contains("30.20 state Restart", o);
+        Assert.Contains("30.52 scene Menu loaded", o);
+        Assert.Contains("33.20 no restart button on screen", o);
+        Assert.Contains("33.20 hp 100", o);
+        Assert.Contains("player on foot at (-6.0, 0.0) hp 100/100 money 10 level 0 exp 0", o);
+    }
+
+    [Fact]
+    public void GameSceneAlone_StartsItselfAndRestartsInPlace()
+    {
+        string o = Play.Run("wait 1; axis Horizontal -1; wait 1.2; axis Horizontal 0; wait 21; restart; wait 1; status", scene: "Game");
+        Assert.Contains("0.00 scene Game loaded", o);
+        Assert.Contains("0.02 hp 100", o);
+        Assert.Contains("0.30 state InLevel", o);
+        Assert.Contains("21.80 state EndLose", o);
+        Assert.Contains("23.20 state Restart", o);
+        Assert.Contains("23.22 enter StartMap(Clone)", o);
+        Assert.Contains("24.20   player on foot at (0.0, 0.0) hp 100/100", o);
+        Assert.Contains("24.20   enemy GunEnemy hp 15 active at (8.0, 5.0)", o);
+        Assert.DoesNotContain("scene Menu", o);
+    }
+
+    [Fact]
+    public void Progress_IsSavedEncryptedOnQuitAndLoadedNextTime()
+    {
+        string home = Directory.CreateTempSubdirectory().FullName;
+        string first = Play.Run(KillGunEnemy + "quit", home);
+        Assert.Contains("11.00 Saving DataStore to", first);
+        string saved = File.ReadAllText(Path.Combine(home, ".config/unity3d/DefaultCompany/Game/DataStore_0"));
+        Assert.DoesNotContain("level", saved);
+        Assert.Contains("\"level\":1", EncryptorDecryptor.EncryptDecrypt(saved));
+        string next = Play.Run("wait 0.1", home);
+        Assert.Contains("0.00 LoadFromJSON", next);
+        Assert.Contains("0.00 level 1", next);
+        Assert.Contains("0.00 exp 6", next);
+    }
+
+    [Fact]
+    public void Cameras_FollowSnappedToPixelsAndSwitchToShakeOnAShot()
+    {
+        string o = Play.Run(Start + "wait 0.5; aim -11 0; hold Fire1; wait 0.1; release Fire1; axis Horizontal -1; wait 1; axis Horizontal 0; status; wait 0.5; status");
+        Assert.Contains("7.03 shake camera: True", o);
+        Assert.Contains("7.22 shake camera: False", o);
+        Assert.Contains("8.10   camera at -2.79688, 0.00000 size 8.4375", o); // 1/64 units
+        Assert.Contains("8.60   camera at -4.48438, 0.00000 size 8.4375", o);
     }
 }
