@@ -33,7 +33,7 @@ namespace Cinemachine
         [Serializable]
         public struct TransformNoiseParams
         {
-            public NoiseParams X, Y, Z;
+            public NoiseParams X, Y;
         }
 
         public TransformNoiseParams[] PositionNoise = new TransformNoiseParams[1];

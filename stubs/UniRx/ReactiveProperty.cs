@@ -54,8 +54,6 @@ namespace UniRx
             if (hasValue) observer.OnNext(value);
             return publisher.Subscribe(observer);
         }
-
-        public override string ToString() => value?.ToString();
     }
 
     [Serializable]

@@ -265,8 +265,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class Coroutine : YieldInstruction { }
-
     public class AsyncOperation : YieldInstruction
     {
         internal int frame = Time.frameCount;

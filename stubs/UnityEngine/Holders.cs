@@ -28,7 +28,6 @@ namespace UnityEngine
     {
         internal Dictionary<string, float> floats = new Dictionary<string, float>();
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
     }
 
     public class Material : Object
@@ -45,18 +44,17 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public List<AudioClip> played { get; } = new List<AudioClip>();
-        public bool isPlaying { get; private set; }
+        readonly List<AudioClip> played = new List<AudioClip>();
         public void PlayOneShot(AudioClip c) { played.Add(c); }
-        public void Play() { played.Add(clip); isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { played.Add(clip); }
+        public void Stop() { }
     }
 
     // remembers its parameters and triggers
     public class Animator : Behaviour
     {
-        public Dictionary<string, object> parameters { get; } = new Dictionary<string, object>();
-        public List<string> triggers { get; } = new List<string>();
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        readonly List<string> triggers = new List<string>();
         public void SetTrigger(string name) { triggers.Add(name); }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
@@ -121,9 +119,8 @@ namespace UnityEngine.Playables
 {
     public class PlayableDirector : Behaviour
     {
-        public bool playing { get; private set; }
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 }
 
@@ -150,7 +147,6 @@ namespace UnityEngine.UI
     public class Text : Behaviour
     {
         public string text = "";
-        public Color color = Color.white;
     }
 
     public class Button : Behaviour

@@ -83,8 +83,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public Transform transform { get; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -95,8 +93,6 @@ namespace UnityEngine
 
         public bool activeSelf => activeSelfField;
         public bool activeInHierarchy => activeSelfField && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string tag) => this.tag == tag;
-
         public void SetActive(bool value)
         {
             if (value == activeSelfField) return;
@@ -175,8 +171,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public Transform parent { get => parentTransform; set => SetParent(value); }
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         public Vector3 position
         {

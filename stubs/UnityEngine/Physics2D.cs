@@ -43,7 +43,6 @@ namespace UnityEngine
     {
         public GameObject gameObject;
         public Rigidbody2D rigidbody;
-        public Collider2D collider;
         public ContactPoint2D[] contacts;
     }
 
@@ -52,7 +51,6 @@ namespace UnityEngine
         public Vector2 point;
         public Vector2 normal;
         public float distance;
-        public Collider2D collider;
         public Rigidbody2D rigidbody;
     }
 
@@ -177,7 +175,6 @@ namespace UnityEngine
             {
                 gameObject = other.gameObject,
                 rigidbody = other.attachedRigidbody,
-                collider = other,
                 contacts = new[] { new ContactPoint2D { point = point, normal = Normal(a, b, out _) } }
             };
         }
@@ -225,7 +222,7 @@ namespace UnityEngine
                 Vector2 center = origin + dir * enter;
                 var point = new Vector2(Mathf.Clamp(center.x, b.min.x, b.max.x), Mathf.Clamp(center.y, b.min.y, b.max.y));
                 Vector2 normal = (center - point).sqrMagnitude > 1e-8f ? (center - point).normalized : -dir;
-                hits.Add(new RaycastHit2D { point = point, normal = normal, distance = enter, collider = c, rigidbody = c.attachedRigidbody });
+                hits.Add(new RaycastHit2D { point = point, normal = normal, distance = enter, rigidbody = c.attachedRigidbody });
             }
             int count = 0;
             foreach (RaycastHit2D h in hits.OrderBy(h => h.distance).Take(results.Length)) results[count++] = h;
