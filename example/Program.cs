@@ -81,7 +81,7 @@ static class Program
                 aim = new Vector3(F(w[1]), F(w[2]), 0);
                 return true;
             case "start":
-                if (MainManager.Instance == null) Print("no start button on screen");
+                if (MainManager.Instance == null || SceneManager.GetActiveScene().name != "Menu") Print("no start button on screen");
                 else MainManager.Instance.InitStart();
                 return true;
             case "restart":
