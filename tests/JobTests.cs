@@ -16,7 +16,9 @@ public class JobTests
     [Fact]
     public void Boot_LoadsDefaultsThenTheMenuWithThePlayerRiding()
     {
-        string o = Play.Run("wait 4; status");
+        string o = Play.Run("start; # the menu is not up yet; fly; wait 4; status");
+        Assert.Contains("0.00 no start button on screen", o);
+        Assert.Contains("0.00 unknown command: fly", o);
         Assert.Contains("0.00 LoadDefault , file not exist", o);
         Assert.Contains("3.50 state PreLoading", o);
         Assert.Contains("3.82 scene Menu loaded", o);

@@ -24,7 +24,6 @@ static class Play
         string output = p.StandardOutput.ReadToEnd();
         p.WaitForExit();
         Assert.DoesNotContain("Exception", output);
-        Assert.DoesNotContain("unknown command", output);
         return output;
     }
 
