@@ -405,11 +405,11 @@ static class Content
             m.jumpPower = 500;
             m.guntrans = Obj("GunPos", onMobile.transform).transform;
         });
-        m_Note = Obj("ENote", player.transform, 0, 1);
+        GameObject note = Obj("ENote", player.transform, 0, 1);
         GameObject levelUp = Obj("LevelUp", player.transform, 0, 1.5f);
         levelUp.SetActive(false);
         Add<LevelUpTrigger>(player, l => { l.playerLevel = playerLevel; l.anim = Add<Animator>(levelUp); l.levelText = Add<TextMeshPro>(levelUp); });
-        Add<PlayerEffectToggle>(player, e => { e.signal = eNote; e.effect = m_Note; });
+        Add<PlayerEffectToggle>(player, e => { e.signal = eNote; e.effect = note; });
         Add<PlayerEffectSwitch>(player, e => { e.signal = firePress; e.onObj = Obj("FireOn", player.transform); e.offObj = Obj("FireOff", player.transform); });
         PlayerItem playerItem = Add<PlayerItem>(player, p => { p.getSound = Clip("get"); p.playerMoney = playerMoney; p.getGoldSound = Clip("gold"); p.descItem = descItem; });
         GameObject recharge = Obj("Recharge", player.transform, 0, 1.2f);
@@ -427,7 +427,7 @@ static class Content
             p.onMobileMotion = mobileControl;
             p.hurtPlayerTextPrefab = hurtText;
             p.weaponManager = weaponManager;
-            p.eButton = m_Note;
+            p.eButton = note;
             p.recharge = recharge;
             p.beHitCameraShake = shake;
             p.effectAnim = Add<Animator>(Obj("Effect", player.transform));
@@ -452,8 +452,6 @@ static class Content
             m.startShow = startShow;
         });
     }
-
-    static GameObject m_Note;
 
     // Shooter keeps the Camera.main it finds when the player changes motion, before the next scene
     // loads, so the main camera travels with the managers; the Game scene started alone has its own

@@ -39,7 +39,7 @@ namespace UniRx
             EveryUpdate().Where(n => (n + 1) % intervalFrameCount == 0).Select(n => (n + 1) / intervalFrameCount - 1);
 
         public static IObservable<Unit> FromCoroutine(Func<IEnumerator> coroutine) => Rx.Create<Unit>(o =>
-            EngineLoop.StartRoutine(Run(coroutine(), o), null));
+            EngineLoop.StartRoutine(Run(coroutine(), o)));
 
         static IEnumerator Run(IEnumerator body, IObserver<Unit> o)
         {

@@ -21,7 +21,7 @@ namespace UnityEngine
         static readonly List<Routine> routines = new List<Routine>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        class Routine { public IEnumerator body; public MonoBehaviour owner; public float wakeTime; public bool done; }
+        class Routine { public IEnumerator body; public float wakeTime; public bool done; }
 
         public static void Frame()
         {
@@ -49,11 +49,6 @@ namespace UnityEngine
             Input.EndFrame();
             foreach (Object o in toDestroy.ToList()) DestroyNow(o);
             toDestroy.Clear();
-        }
-
-        public static void Run(float seconds)
-        {
-            for (int i = Mathf.RoundToInt(seconds / Time.frameDelta); i > 0; i--) Frame();
         }
 
         static IEnumerable<MonoBehaviour> Live() =>
@@ -130,14 +125,14 @@ namespace UnityEngine
         }
 
         // Awake the first time, then OnEnable
-        internal static void Wake(MonoBehaviour mb, bool enable)
+        internal static void Wake(MonoBehaviour mb)
         {
             if (!mb.awoken)
             {
                 mb.awoken = true;
                 Call(mb, "Awake");
             }
-            if (enable && mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable");
+            if (mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable");
         }
 
         internal static void ActivationChanged(GameObject go, bool was)
@@ -149,7 +144,7 @@ namespace UnityEngine
                 if (g.activeInHierarchy != now) continue;
                 foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())
                 {
-                    if (now) Wake(mb, true);
+                    if (now) Wake(mb);
                     else if (mb.enabled && mb.awoken) Call(mb, "OnDisable");
                 }
                 Guard(() => g.Raise(now ? "OnEnable" : "OnDisable", null));
@@ -213,9 +208,9 @@ namespace UnityEngine
             foreach (GameObject go in objects.Where(g => g.transform.parent == null && !g.dontDestroy).ToList()) DestroyNow(go);
         }
 
-        internal static IDisposable StartRoutine(IEnumerator body, MonoBehaviour owner)
+        internal static IDisposable StartRoutine(IEnumerator body)
         {
-            var r = new Routine { body = body, owner = owner };
+            var r = new Routine { body = body };
             routines.Add(r);
             Step(r);
             return new Stopper(() => r.done = true);
@@ -232,11 +227,6 @@ namespace UnityEngine
 
         static void Step(Routine r)
         {
-            if (r.owner is object && !r.owner.gameObject.activeInHierarchy)
-            {
-                r.done = true;
-                return;
-            }
             try
             {
                 if (!r.body.MoveNext()) r.done = true;

@@ -111,7 +111,7 @@ namespace UnityEngine
                 if (!components.Any(c => req.m_Type0.IsInstanceOfType(c))) AddComponent(req.m_Type0);
             }
             Component c = AddRaw(type);
-            if (activeInHierarchy && c is MonoBehaviour mb) EngineLoop.Wake(mb, true);
+            if (activeInHierarchy && c is MonoBehaviour mb) EngineLoop.Wake(mb);
             return c;
         }
 
