@@ -55,17 +55,17 @@ static class Program
         return 0;
     }
 
-    static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+    static bool F(string s, out float f) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f);
 
     static bool Command(string[] w)
     {
         switch (w[0])
         {
-            case "wait" when w.Length == 2:
-                for (int i = Mathf.RoundToInt(F(w[1]) * 60); i > 0; i--) Frame();
+            case "wait" when w.Length == 2 && F(w[1], out float seconds):
+                for (int i = Mathf.RoundToInt(seconds * 60); i > 0; i--) Frame();
                 return true;
-            case "axis" when w.Length == 3:
-                Input.SetAxis(w[1], F(w[2]));
+            case "axis" when w.Length == 3 && F(w[2], out float value):
+                Input.SetAxis(w[1], value);
                 return true;
             case "hold" when w.Length == 2:
                 Input.SetButton(w[1], true);
@@ -77,8 +77,8 @@ static class Program
                 Input.PressButton(w[1]);
                 Frame();
                 return true;
-            case "aim" when w.Length == 3:
-                aim = new Vector3(F(w[1]), F(w[2]), 0);
+            case "aim" when w.Length == 3 && F(w[1], out float x) && F(w[2], out float y):
+                aim = new Vector3(x, y, 0);
                 return true;
             case "start":
                 if (MainManager.Instance == null || SceneManager.GetActiveScene().name != "Menu") Print("no start button on screen");

@@ -52,22 +52,24 @@ public class JobTests
     [Fact]
     public void OnFoot_WalksDashesOnceThenCoolsDown()
     {
-        string o = Play.Run(Start + "wait 0.5; axis Horizontal -1; wait 1; status; press Jump; wait 0.5; status; press Jump; wait 0.5; status");
-        Assert.Contains("8.00   player on foot at (-5.0, 0.0)", o);
-        Assert.Contains("8.52   player on foot at (-7.7, 0.0)", o);
-        Assert.Contains("9.03   player on foot at (-10.3, 0.0)", o);
+        string o = Play.Run(Start + "wait 0.5; axis Horizontal -1; wait 0.2; status; press Jump; wait 0.5; status; press Jump; wait 0.5; status");
+        Assert.Contains("7.20   player on foot at (-1.0, 0.0)", o);
+        Assert.Contains("7.72   player on foot at (-5.9, 0.0)", o); // the dash keeps its speed a while
+        Assert.Contains("8.23   player on foot at (-8.5, 0.0)", o);
     }
 
     [Fact]
     public void Shoot_BulletsFlyAtTheIntervalTheClipEmptiesAndReloads()
     {
-        string o = Play.Run(Start + "wait 0.5; aim -11 0; hold Fire1; wait 1.6; release Fire1; wait 1; status");
+        string o = Play.Run(Start + "wait 0.5; aim -11 0; hold Fire1; wait 1.6; release Fire1; wait 1; status; axis Horizontal -1; wait 1.2; axis Horizontal 0; wait 22; restart; wait 3; start; wait 3; aim 20 0; hold Fire1; wait 1.6; release Fire1; wait 1");
         var walls = Regex.Matches(o, @"([\d.]+) effect ShotWall at \(-12\.\d, ").Select(m => double.Parse(m.Groups[1].Value)).ToList();
         Assert.Equal(6, walls.Count);
         Assert.InRange((walls[5] - walls[0]) / 5, 0.24, 0.26);
         Assert.Contains("8.28 recharging: True", o);
         Assert.Contains("9.27 recharging: False", o);
         Assert.Contains("weapon Gun clip 6", o);
+        // after a restart the pool holds each bullet once: none is taken back in flight
+        Assert.Equal(6, Regex.Matches(o, @"effect ShotWall at \(6\.0, ").Count);
     }
 
     [Fact]
@@ -190,16 +192,17 @@ public class JobTests
     [Fact]
     public void Boss_IntroTwoAttacksHPDeathAndTheEnd()
     {
-        string o = Play.Run(ToBossMap + "wait 12; status; aim 4.1 17.3; hold Fire1; wait 3; release Fire1; wait 10; status");
+        string o = Play.Run(ToBossMap + "aim 4.1 20.2; hold Fire1; wait 0.8; release Fire1; wait 19.5; status; aim 4.1 17.2; hold Fire1; wait 1; release Fire1; wait 10; status");
         Assert.Contains("28.47 state Pause", o);
         Assert.Contains("35.05 boss hp 20", o);
-        Assert.Contains("36.67 hurt text 8 white", o); // its bullets
-        Assert.Contains("47.15   enemy Boss hp 20 active at (4.1, 17.3)", o); // it charged
-        Assert.Contains("47.25 boss hp 15", o);
-        Assert.Contains("47.95 effect BigBoom", o);
-        Assert.Contains("48.93 state Pause", o);
-        Assert.Contains("56.38 level 1", o);
-        Assert.Contains("56.40 scene End loaded", o);
+        Assert.Contains("35.48 boss hp 15", o);
+        Assert.Contains("36.37 hurt text 8 white", o); // its bullets
+        Assert.Contains("55.27 hurt text 8 white", o); // its ring after the charge
+        Assert.Contains("55.45   enemy Boss hp 5 active at (4.1, 17.2)", o); // it charged
+        Assert.Contains("55.55 effect BigBoom", o);
+        Assert.Contains("56.53 state Pause", o);
+        Assert.Contains("63.98 level 1", o);
+        Assert.Contains("64.00 scene End loaded", o);
     }
 
     [Fact]

@@ -55,6 +55,9 @@ public class RuleTests
         Assert.Equal(2, p.playerLevel.prop.Value);
         Assert.True(p.fullLevel.Value);
         Assert.Equal(12, p.LastLevelExp());
+        p.playerExp.prop.Value = 31; // past the last level's exp
+        Assert.Equal(2, p.playerLevel.prop.Value);
+        Assert.True(p.fullLevel.Value);
 
         PlayerConfigValue saved = Levels(5, 12, 30);
         saved.Init(1, 7);

@@ -84,7 +84,7 @@ namespace UniRx
         public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext) => System.ObservableExtensions.Subscribe(source, onNext);
         public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError) => System.ObservableExtensions.Subscribe(source, onNext, onError);
 
-        public static IDisposable AddTo(this IDisposable disposable, CompositeDisposable container)
+        public static T AddTo<T>(this T disposable, CompositeDisposable container) where T : IDisposable
         {
             container.Add(disposable);
             return disposable;

@@ -15,12 +15,13 @@ namespace UniRx
 
     // a subscriber gets the current value at once; setting an equal value publishes nothing
     [Serializable]
-    public class ReactiveProperty<T> : IObservable<T>, ISerializedValue
+    public class ReactiveProperty<T> : IObservable<T>, ISerializedValue, IDisposable
     {
         T value;
         // made from a source, it has no value to give until the source gives one
         bool hasValue;
         readonly Subject<T> publisher = new Subject<T>();
+        IDisposable sourceConnection;
 
         public ReactiveProperty() : this(default(T)) { }
 
@@ -32,8 +33,11 @@ namespace UniRx
 
         public ReactiveProperty(IObservable<T> source)
         {
-            source.Subscribe(v => Value = v, e => publisher.OnError(e));
+            sourceConnection = source.Subscribe(v => Value = v, e => publisher.OnError(e));
         }
+
+        // made from a source, it stops taking the source's values
+        public void Dispose() => sourceConnection?.Dispose();
 
         public T Value
         {

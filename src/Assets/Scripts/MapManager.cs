@@ -17,7 +17,8 @@ public class MapManager : MonoBehaviour {
 
        MessageBroker.Default.Receive<GameState>()
             .Where(s => s == GameState.Restart)
-            .Subscribe(_=>OnRestart());
+            .Subscribe(_=>OnRestart())
+            .AddTo(this);
 
     }
 

@@ -47,7 +47,8 @@ public class Boss1GunCfg : EnemyWeaponCfg
         Observable.Timer(TimeSpan.FromSeconds(attack1delay))
         .Subscribe(_=> {
             Attack1fire(gun);
-        });
+        })
+        .AddTo(gun.controller.disposables);
     }
 
     void Attack1fire(EnemyWeapon gun)
@@ -57,7 +58,8 @@ public class Boss1GunCfg : EnemyWeaponCfg
         .Take(attack1bulletNum)
         .Subscribe(n=> {
             Attack1FireOne(gun,(int)n);
-        });
+        })
+        .AddTo(gun.controller.disposables);
     }
 
     void Attack1FireOne(EnemyWeapon gun,int i) {
@@ -66,7 +68,7 @@ public class Boss1GunCfg : EnemyWeaponCfg
             gun.aSource.PlayOneShot(attackSound);
         }
         var bullet = bulletPooler.Rent();
-        PutOneItem(bullet.gameObject, 0.1f, gun.weapon, attack2bulletNum, i);
+        PutOneItem(bullet.gameObject, 0.1f, gun.weapon, attack1bulletNum, i);
         bossAttack1Shake.Shake(bullet.transform.right);
 
         FlyOneBullet(bullet);
@@ -79,7 +81,8 @@ public class Boss1GunCfg : EnemyWeaponCfg
         Observable.Timer(TimeSpan.FromSeconds(0.8f))
         .SelectMany(MoveThenShakeCamera(gun))
          .SelectMany(Attack2Fire(gun))
-        .Subscribe();
+        .Subscribe()
+        .AddTo(gun.controller.disposables);
         
     }
 
@@ -126,6 +129,7 @@ public class Boss1GunCfg : EnemyWeaponCfg
             });
             MessageBroker.Default.Receive<GameState>()
             .Where(s=>s == GameState.Restart || s==GameState.PreLoading)
+            .TakeUntilDisable(bullet)
             .Subscribe(_ => {
                 bulletPooler.Return(bullet);
             });

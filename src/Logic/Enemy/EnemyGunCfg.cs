@@ -35,6 +35,7 @@ public class EnemyGunCfg : EnemyWeaponCfg
             });
             MessageBroker.Default.Receive<GameState>()
             .Where(s=>s == GameState.Restart || s==GameState.PreLoading)
+            .TakeUntilDisable(bullet)
             .Subscribe(_ => {
                 bulletPooler.Return(bullet);
             });

@@ -20,6 +20,7 @@ public class EnemyKnifeCfg : EnemyWeaponCfg
     public override void Fire(EnemyWeapon weapon)
     {
         weapon.anim.SetTrigger("attack");
+        var move = weapon.GetComponent<EnemyMove>();
         var dir = Utility.Direction(playerPos.prop.Value, move.transform.position);
         move.speedVectorStream.Value = dir * speedRatio;
         Observable.Timer(TimeSpan.FromSeconds(delayTime))

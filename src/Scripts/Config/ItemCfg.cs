@@ -30,11 +30,13 @@ public abstract class ItemCfg : ScriptableObject
     {
         var item = itemPool.Rent();
         item.Init(this,position)
+            .TakeUntil(item.OnEnableAsObservable())
             .Subscribe(_ =>{
                 itemPool.Return(item);
             });
         MessageBroker.Default.Receive<GameState>()
           .Where(s => s == GameState.Restart  || s == GameState.PreLoading)
+          .TakeUntilDisable(item)
           .Subscribe( _ => {
              itemPool.Return(item);
            });

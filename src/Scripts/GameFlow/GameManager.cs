@@ -44,7 +44,8 @@ public class GameManager : MonoBehaviour
        MessageBroker.Default.Receive<GameState>()
         .Where(s => s == GameState.Restart)
         .DelayFrame(1)
-        .Subscribe(s => OnRestart());
+        .Subscribe(s => OnRestart())
+        .AddTo(this);
 
     }
     void Start()

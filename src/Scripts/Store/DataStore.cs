@@ -47,7 +47,7 @@ public class DataStore : ScriptableObject
     static void LoadFromJSON(string path)
     {
         Debug.Log("LoadFromJSON " + path);
-        if (!_instance)
+        if (_instance)
         {
             DestroyImmediate(_instance);
         }

@@ -31,7 +31,8 @@ public class DeadBombCfg : ItemCfg
             for (int i = 0; i < hitCount; i++)
             {
                 var rb = hit2Ds[i].rigidbody;
-                rb.AddForce(hit2Ds[i].normal * bombForce, ForceMode2D.Impulse);
+                if (rb.GetComponent<EnemyController>().hp.Value <= 0f) continue;
+                rb.AddForce(Utility.Direction(rb.transform.position, pos) * bombForce, ForceMode2D.Impulse);
                 rb.GetComponent<EnemyController>().OnAttacked(damage);
 
                 rb.GetComponent<EnemyMove>().HitByBomb();

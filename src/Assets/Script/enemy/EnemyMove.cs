@@ -31,6 +31,7 @@ public class EnemyMove : MonoBehaviour
     {
         controller = acontroller;
         cfg = acfg;
+        ControlableStream.Value = true;
 
 
         stateStream = PlayerDistanceStream()
@@ -38,12 +39,14 @@ public class EnemyMove : MonoBehaviour
             .Select(d => ChooseStateBaseOnUtility(d))
             .DistinctUntilChanged()
             .TakeWhile(_ => controller.hp.Value > 0f)
-            .ToReactiveProperty();
+            .ToReactiveProperty()
+            .AddTo(controller.disposables);
 
         speedVectorStream = stateStream.SelectMany(t =>
                                        t.MoveVectorStream(this)
                                        .TakeUntil(stateStream.Skip(1)))
-                                       .ToReactiveProperty();
+                                       .ToReactiveProperty()
+                                       .AddTo(controller.disposables);
 
         speedVectorStream.Subscribe(v => SetVelocity(v))
                          .AddTo(controller.disposables)

@@ -30,7 +30,7 @@ public class PlayerConfigValue : ScriptableObject {
                 playerLevel.prop.Value = Mathf.Clamp(
                         playerLevel.prop.Value + 1,
                         0,
-                        levelList.cfgs.Length
+                        levelList.cfgs.Length - 1
                     );
             }
         });

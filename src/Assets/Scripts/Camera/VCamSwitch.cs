@@ -14,7 +14,8 @@ public class VCamSwitch : MonoBehaviour
         shakeSignal.prop
             .Select(j => j > 0)
             .DistinctUntilChanged()
-            .Subscribe(t => SwitchShakeCam(t));
+            .Subscribe(t => SwitchShakeCam(t))
+            .AddTo(this);
     }
 
     public void SwitchShakeCam(bool t)

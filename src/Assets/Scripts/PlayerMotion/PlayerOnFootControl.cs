@@ -7,6 +7,7 @@ public class PlayerOnFootControl : PlayerMotion {
     public Rigidbody2D rb;
     public Shooter shooter;
     public Vector2Value fireAxis;
+    public float dashTime = 0.2f;
 
     private Vector2 inputDir = Vector2.zero;
     private float dashCooldown;
@@ -36,7 +37,10 @@ public class PlayerOnFootControl : PlayerMotion {
         playerAnim.SetFloat("y",  tempDir.y);
         inputDir.x = CnInputManager.GetAxisRaw("Horizontal");
         inputDir.y = CnInputManager.GetAxisRaw("Vertical");
-        rb.velocity = MyNorm(inputDir) * player.m_MoveSpeed;
+        // the dash keeps its speed for dashTime
+        if (dashCooldown <= 1f - dashTime) {
+            rb.velocity = MyNorm(inputDir) * player.m_MoveSpeed;
+        }
         playerAnim.SetFloat("speed", inputDir.magnitude);
 
         dashCooldown = Mathf.MoveTowards(dashCooldown, 0, Time.deltaTime);

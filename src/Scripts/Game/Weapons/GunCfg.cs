@@ -45,6 +45,7 @@ public class GunCfg : WeaponCfg
         //重开返回
         MessageBroker.Default.Receive<GameState>()
             .Where(s => (s == GameState.Restart || s == GameState.PreLoading))
+            .TakeUntilDisable(bullet)
             .Subscribe(_ =>
             {
                 bulletPooler.Return(bullet);

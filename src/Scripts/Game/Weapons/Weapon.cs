@@ -66,6 +66,7 @@ public class Weapon : MonoBehaviour, IWeponTransformUpdate
 
         fireSignal.Select(j => j > 0)
             .DistinctUntilChanged()
+            .Take(2)
             .Subscribe(t =>
             {
                 SwitchFireSound(t);

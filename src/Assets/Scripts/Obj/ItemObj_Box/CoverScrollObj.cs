@@ -14,6 +14,7 @@ public class CoverScrollObj : PoolableBase
     public override void OnBeforeRent()
     {
         CoverManager.Instance.camSpeed
+            .TakeUntilDisable(this)
             .Subscribe(s => OnCamSpeedChange(s))
             .AddTo(this);
     }

@@ -27,6 +27,7 @@ public class RandomBoxCfg : ScriptableObject
         boxItem.Init();
         MessageBroker.Default.Receive<GameState>()
             .Where(s => s == GameState.Restart || s == GameState.PreLoading)
+            .First()
             .Subscribe(_ => boxPool.Return(boxItem));
     }
 }
