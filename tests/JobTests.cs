@@ -95,6 +95,17 @@ public class JobTests
     }
 
     [Fact]
+    public void EnemyStunnedToDeath_MovesAgainWhenReusedTwoRunsLater()
+    {
+        // the room's Stun and Knife; two runs lost to the knife enemy, and the third rents the gun enemy again
+        const string Lose = "axis Horizontal -1; wait 2.2; axis Horizontal 0; wait 35; restart; wait 3; start; wait 3; ";
+        string o = Play.Run(Start + "axis Horizontal 1; wait 2.15; axis Horizontal 0; wait 1; axis Horizontal 1; wait 0.7; axis Horizontal -1; wait 0.7; axis Vertical -1; axis Horizontal 0; wait 0.75; axis Vertical 0; axis Horizontal 1; wait 0.3; axis Horizontal -1; wait 0.3; axis Horizontal 0; axis Vertical 1; wait 0.75; axis Vertical 0; axis Horizontal -1; wait 0.5; axis Horizontal 0; axis Horizontal -1; axis Vertical 1; wait 0.45; axis Horizontal 0; axis Vertical 0; aim 7.6 2.9; hold Fire1; wait 1; release Fire1; wait 1; " + Lose + Lose + "status; wait 2; status");
+        Assert.Contains("14.13 enemies: GunEnemy dead", o);
+        Assert.Contains("102.50   enemy GunEnemy hp 15 active at (-6.3, 7.1)", o);
+        Assert.Contains("104.50   enemy GunEnemy hp 15 active at (-4.1, 7.8)", o);
+    }
+
+    [Fact]
     public void EnemyKilled_TakesDamageAndCriticalHitsDiesGivesExpAndDrops()
     {
         string o = Play.Run(KillGunEnemy + "wait 1; status");
