@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UniRx;
 using System;
 using DG.Tweening;
-using BM;
 
 public class PlayerControl : MonoBehaviour, IHitable
 {

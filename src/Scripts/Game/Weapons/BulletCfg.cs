@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using BM;
 using UniRx;
 using UniRx.Triggers;
 using DG.Tweening;

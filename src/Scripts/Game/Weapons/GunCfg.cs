@@ -1,5 +1,4 @@
 using System;
-using BM;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using BM;
 using UniRx;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-namespace BM { }
-
 public class SpriteOutline : MonoBehaviour
 {
 }
