@@ -59,9 +59,7 @@ public class PlayerOnMobileControl : PlayerMotion {
     }
 
     void FixedUpdate() {
-        Vector2 pos = transform.position;
-
-        _isGround = Physics2D.OverlapBox((Vector2)boxCollider2D.bounds.center, boxCollider2D.bounds.size, 0f, whatIsGround);
+        _isGround = Physics2D.OverlapBox(boxCollider2D.bounds.center, boxCollider2D.bounds.size, 0f, whatIsGround);
 
         if (rb.velocity.y < 0) {
             rb.gravityScale = 1.2f;

@@ -12,7 +12,7 @@ public class BasicCameraFollow : MonoBehaviour {
     private Vector3 vel;
 
     private Vector3 tempPos = Vector3.zero;
-    private Vector3 intPos = (Vector3)Vector3Int.zero;
+    private Vector3 intPos = Vector3Int.zero;
     private int[] ppusList = new int[]{ 16, 20, 25, 32, 40, 50, 64, 80, 100 };
 
     private void Start() {
