@@ -63,15 +63,15 @@ public class RocketEffect:MonoBehaviour
         transform.position=firePt.position;
         transform.rotation=firePt.rotation;
         rb.velocity=firePt.right*initSpeed;
-        var dis=rb.OnCollisionEnter2DAsObservable().TakeUntilDisable(this)
+        var hitEnemy=rb.OnCollisionEnter2DAsObservable().TakeUntilDisable(this)
         .Where(col=>col.gameObject.layer==LayerMask.NameToLayer("Enemy"));
-        dis.First()
+        hitEnemy.First()
         .Subscribe(col=>{
             PlayBomb(col);
         },ex=>{
             HandleEmptySequence(ex);
         });
-        dis.Subscribe(col=>{
+        hitEnemy.Subscribe(col=>{
             OnHitEnemy(col);
         });
         var num = Physics2D.CircleCast(firePt.position, searchRadius, firePt.right, filter2D, hit2Ds, searchLength);
@@ -80,7 +80,7 @@ public class RocketEffect:MonoBehaviour
             EnemyController enemy = hit2Ds[0].rigidbody.GetComponent<EnemyController>();
             Observable.EveryFixedUpdate().TakeUntilDisable(this)
             .TakeUntilDisable(enemy)
-            .TakeUntil(dis)
+            .TakeUntil(hitEnemy)
             .Subscribe(_ => {
                 AttrackByEnemy(enemy);
             });

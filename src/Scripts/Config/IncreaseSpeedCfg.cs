@@ -16,7 +16,7 @@ public class IncreaseSpeedCfg : ItemCfg
     {
         return Mathf.Clamp(effectRatio + nextRatio * (itemCount - 1),0.0f,maxRatio);
     }
-    float MaxHp(PlayerItem player)
+    float MaxSpeed(PlayerItem player)
     {
         return player.playerConfigStream.prop.Value.moveSpeed* (1  + maxRatio) ;
     }

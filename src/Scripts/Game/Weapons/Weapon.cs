@@ -18,7 +18,7 @@ public class Weapon : MonoBehaviour, IWeponTransformUpdate
     Vector3 gunLocalScale = Vector3.one;
     Vector3 gunLocalPos = Vector3.zero;
 
-    public void Init(WeaponManager ashooter)
+    public void Init(WeaponManager amanager)
     {
         cfg.Init(this);
         if (gunFire != null)
