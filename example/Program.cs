@@ -1,4 +1,4 @@
-// The start: a console program that does Unity's part. It builds the assets, prefabs and scenes,
+// A console program that does Unity's part for the game. It builds the assets, prefabs and scenes,
 // runs the frames, feeds input from a script and prints what the screen would show.
 //   dotnet run --project example [--scene Game] [script.txt]     (no script file: standard input)
 using System;

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// one short test a job, each a run of the example as a user starts it
+// the game played from the start, each test a run of the example as a user starts it
 public class JobTests
 {
     const string Start = "wait 4; start; wait 2.5; ";

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// the rules that the jobs rest on, through the game's own classes; one class, so they run one at a time
+// the game's rules, through its own classes; one class, so they run one at a time
 public class RuleTests
 {
     static T Asset<T>(Action<T> set = null) where T : ScriptableObject
